@@ -150,7 +150,8 @@ namespace UnityEngine {
 			Vector3 v = body.velocity, push = Vector3.zero;
 			if (overlap.y <= overlap.x && overlap.y <= overlap.z) {
 				push.y = side.y >= 0f ? overlap.y : -overlap.y;
-				v.y = 0f;
+				// Friction of what it stands on.
+				v = new Vector3(v.x * 0.9f, 0f, v.z * 0.9f);
 			}
 			else if (overlap.x <= overlap.z) {
 				push.x = side.x >= 0f ? overlap.x : -overlap.x;
@@ -284,7 +285,8 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static T[] Live<T>() where T : Component {
+		// The components of a type on active objects.
+		public static T[] Live<T>() where T : Component {
 			return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).ToArray();
 		}
 
@@ -307,8 +309,7 @@ namespace UnityEngine {
 				return;
 			}
 			obj.destroyed = true;
-			GameObject gameObject = obj as GameObject;
-			if (gameObject == null) {
+			if (!(obj is GameObject gameObject)) {
 				((Component)obj).gameObject.components.Remove((Component)obj);
 				return;
 			}
