@@ -162,7 +162,7 @@ public static class Scenes {
 		game.envrionment = Make("Environment");
 		game.envrionment.SetActive(false);
 
-		string[] props = { "Tree", "Tree2", "Tree3", "Tree4", "Tree5", "Car", "GasTank", "Carrot", "Streetlight" };
+		string[] props = { "Tree", "Tree2", "Tree3", "Tree4", "Tree5", "Car", "GasTank", "Carrot", "Streetlight", "GasTank2" };
 		for (int i = 0; i < props.Length; i++) {
 			Prop(props[i], 6f * (i % 5) - 12f, 6f + 6f * (i / 5)).AddComponent<ObjectScript>();
 		}

@@ -357,8 +357,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void PlayExplosion(GameObject obj) {
-		// Stopping by name only cancels coroutines started by name; these are started by
-		// IEnumerator, so earlier timers keep running and may hide the reused effect early.
+		// Stopping by name only cancels coroutines started by name: RemoveExplosion is, so a new
+		// blast restarts the effect's timer; RemoveExplosive is not, so every exploded object goes.
 		StopCoroutine("RemoveExplosion");
 		StopCoroutine("RemoveExplosive");
 		GoatController.SharedController().Explode();
@@ -366,7 +366,7 @@ public class GameController : MonoBehaviour {
 		explosionEffect.SetActive(false);
 		explosionEffect.transform.position = obj.transform.position;
 		explosionEffect.SetActive(true);
-		StartCoroutine(RemoveExplosion(3f));
+		StartCoroutine("RemoveExplosion", 3f);
 		StartCoroutine(RemoveExplosive(obj, 1f));
 	}
 

@@ -27,11 +27,12 @@ public class GoatBombScript : MonoBehaviour {
 			CancelInvoke("StartCount");
 
 			// The effect is reparented off the bomb so destroying the bomb at 1.5 s does not take
-			// the effect with it; the effect itself goes at 2.5 s.
+			// the effect with it; the effect itself goes at 2.5 s, timed on the GameController since
+			// a coroutine ends with the bomb.
 			effect.transform.parent = transform.parent;
 			effect.SetActive(true);
 			StartCoroutine(RemoveObject(1.5f));
-			StartCoroutine(EndExplosion (2.5f));
+			GameController.SharedController().StartCoroutine(EndExplosion (2.5f));
 			// Damage lands one second after the count hits zero, before the bomb object is removed
 			// at 1.5 s.
 			StartCoroutine(StartExplosion ());

@@ -92,6 +92,16 @@ public class HumanScript : MonoBehaviour {
 	}
 
 
+	void OnBecameInvisible()
+	{
+		StartCoroutine(ConfirmChangeVisibility());
+	}
+
+	void OnBecameVisible()
+	{
+		ChangeVisibility(true);
+	}
+
 	IEnumerator ConfirmChangeVisibility()
 	{
 		// Rechecked after 0.5 s so a brief moment off screen does not hide the person.

@@ -124,16 +124,19 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Bomb_CountsDown_BlowsUp_PushesProps_NextOneAfterTheBlast() {
+	public void Bomb_CountsDown_BlowsUp_PushesProps_NextOneAfterTheBlast_EffectGoesAfter2Point5Seconds() {
 		Run("play 1", "wait 0.5", "touch Car");
 		Assert.Contains("CountingLabel: 5", Run("key B"));
 		Assert.Contains("CountingLabel: 4", Run("wait 1"));
 		Assert.DoesNotContain("CountingLabel", Run("wait 4"));
-		Assert.True(Find("BombEffect").activeSelf);
+		GameObject effect = Find("BombEffect");
+		Assert.True(effect.activeSelf);
 		Run("wait 1.2");
 		Assert.True(Find("Car").transform.position.y > 1.1f);
 		Assert.DoesNotContain("CountingLabel", Run("key B"));
 		Assert.Contains("CountingLabel: 5", Run("wait 0.5", "button BombButton"));
+		Run("wait 0.8");
+		Assert.True(effect == null);
 	}
 
 	[Fact]
@@ -186,7 +189,9 @@ public class JobTests {
 	[Fact]
 	public void Mission_EighthUnlocksTheNextEnvironment() {
 		Controller.SharedController().UnlockMission(true, 8);
-		Run("play 1 8", "wait 0.5", "touch Train");
+		Run("play 1 8", "wait 0.5");
+		Assert.False(Controller.SharedController().IsLevelUnlocked(2));
+		Run("touch Train");
 		Assert.True(Controller.SharedController().IsLevelUnlocked(2));
 	}
 
@@ -201,6 +206,14 @@ public class JobTests {
 		Assert.False(Find("ExplosionEffect").activeSelf);
 		Run("wait 1");
 		Assert.Equal(GoatController.GoatState.kGoatStateIdle, State());
+	}
+
+	[Fact]
+	public void GasTank_ASecondBlastWithinThreeSecondsKeepsTheEffectItsFullTime() {
+		Run("play 1", "wait 0.5", "touch GasTank", "wait 2", "touch GasTank2", "wait 1.5");
+		Assert.True(Find("ExplosionEffect").activeSelf);
+		Run("wait 1.5");
+		Assert.False(Find("ExplosionEffect").activeSelf);
 	}
 
 	[Fact]
@@ -263,6 +276,15 @@ public class JobTests {
 		Run("touch Car", "wait 2");
 		Assert.Equal(lifted.x, Find("Human").transform.position.x);
 		Assert.False(Find("Human").GetComponent<Animation>().isPlaying);
+	}
+
+	[Fact]
+	public void People_HiddenHalfASecondOffScreen_BackWhenSeen() {
+		Run("play 1", "wait 0.6", "touch Train", "wait 0.6");
+		Collider body = Find("Human").GetComponent<Collider>();
+		Assert.False(body.enabled || Find("Human").GetComponent<Animation>().isPlaying);
+		Run("touch Car");
+		Assert.True(body.enabled && Find("Human").GetComponent<Animation>().isPlaying);
 	}
 
 	[Fact]
