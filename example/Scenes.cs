@@ -29,6 +29,7 @@ public static class Scenes {
 		box.isTrigger = isTrigger;
 	}
 
+	// A Rigidbody, and a renderer with nothing to draw.
 	static void Body(GameObject obj, bool isKinematic, bool useGravity = true, float mass = 1f) {
 		Rigidbody body = obj.AddComponent<Rigidbody>();
 		body.isKinematic = isKinematic;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CameraScript : MonoBehaviour {
 	[HideInInspector] public bool startingRotation = true;
-	public float turnSpeed = 90f;
+	private float turnSpeed = 90f;
 
 	private Vector3 offset;
 

@@ -16,11 +16,11 @@ public class GoatController : MonoBehaviour {
 		kGoatStateDeath
 	}
 
-	public float walkSpeed = 4f;
-	public float runSpeed = 10f;
-	public float jumpSpeed = 8f;
-	public float explosionSpeed = 15f;
-	public int hitPoints = 10;
+	private float walkSpeed = 4f;
+	private float runSpeed = 10f;
+	private float jumpSpeed = 8f;
+	private float explosionSpeed = 15f;
+	private int hitPoints = 10;
 
 	static private GoatController sharedInstance;
 	// Mission 1 to 8 targets of environments 1 and 2, in GameController.Start's order.

@@ -25,7 +25,6 @@ namespace UnityEngine {
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-		public override string ToString() { return string.Format("({0:0.0}, {1:0.0}, {2:0.0})", x, y, z); }
 	}
 
 	// Held as Euler angles in this stand-in.
@@ -219,7 +218,7 @@ namespace UnityEngine {
 		public static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
 		public static bool quit;
-		public static double time;
+		internal static double time;
 		internal static int frame;
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Object> destroyQueue = new List<Object>();
