@@ -15,6 +15,7 @@ namespace UnityEngine {
 	public struct Vector3 {
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+		internal float this[int axis] { get { return axis == 0 ? x : axis == 1 ? y : z; } }
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
@@ -47,6 +48,8 @@ namespace UnityEngine {
 	public struct Bounds {
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2f; }
+		internal Vector3 min { get { return center - extents; } }
+		internal Vector3 max { get { return center + extents; } }
 		internal bool Contains(Vector3 point) { return Math.Abs(point.x - center.x) <= extents.x && Math.Abs(point.y - center.y) <= extents.y && Math.Abs(point.z - center.z) <= extents.z; }
 	}
 
@@ -101,17 +104,14 @@ namespace UnityEngine {
 		// A collider that the ray starts inside is skipped.
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) {
 			foreach (Collider c in Colliders().Where(c => !c.bounds.Contains(origin))) {
-				Bounds b = c.bounds;
+				Vector3 lo = c.bounds.min, hi = c.bounds.max;
 				float near = 0f, far = maxDistance;
-				float[] o = { origin.x, origin.y, origin.z }, d = { direction.x, direction.y, direction.z };
-				float[] lo = { b.center.x - b.extents.x, b.center.y - b.extents.y, b.center.z - b.extents.z };
-				float[] hi = { b.center.x + b.extents.x, b.center.y + b.extents.y, b.center.z + b.extents.z };
 				for (int i = 0; i < 3 && near <= far; i++) {
-					if (Math.Abs(d[i]) < 1e-6f) {
-						far = o[i] < lo[i] || o[i] > hi[i] ? -1f : far;
+					if (Math.Abs(direction[i]) < 1e-6f) {
+						far = origin[i] < lo[i] || origin[i] > hi[i] ? -1f : far;
 					}
 					else {
-						float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+						float t1 = (lo[i] - origin[i]) / direction[i], t2 = (hi[i] - origin[i]) / direction[i];
 						near = Math.Max(near, Math.Min(t1, t2));
 						far = Math.Min(far, Math.Max(t1, t2));
 					}
@@ -126,7 +126,7 @@ namespace UnityEngine {
 		static Collider[] Colliders() { return Engine.Live<Collider>().Where(c => c.enabled).ToArray(); }
 
 		static Vector3 Nearest(Bounds b, Vector3 p) {
-			return new Vector3(Math.Clamp(p.x, b.center.x - b.extents.x, b.center.x + b.extents.x), Math.Clamp(p.y, b.center.y - b.extents.y, b.center.y + b.extents.y), Math.Clamp(p.z, b.center.z - b.extents.z, b.center.z + b.extents.z));
+			return new Vector3(Math.Clamp(p.x, b.min.x, b.max.x), Math.Clamp(p.y, b.min.y, b.max.y), Math.Clamp(p.z, b.min.z, b.max.z));
 		}
 
 		static bool Dynamic(Collider c) {
@@ -140,8 +140,8 @@ namespace UnityEngine {
 		}
 
 		// Moves a body out of a resting one along the shallowest axis and stops it on that axis.
-		static void PushOut(Collider mover, Collider wall) {
-			Vector3 overlap = Overlap(mover.bounds, wall.bounds), side = mover.bounds.center - wall.bounds.center;
+		static void PushOut(Collider mover, Collider wall, Vector3 overlap) {
+			Vector3 side = mover.bounds.center - wall.bounds.center;
 			if (overlap.x <= 0f || overlap.y <= 0f || overlap.z <= 0f) {
 				return;
 			}
@@ -182,9 +182,9 @@ namespace UnityEngine {
 					if (a.gameObject == b.gameObject || (!a.GetComponent<Rigidbody>() && !b.GetComponent<Rigidbody>()) || overlap.x < -0.01f || overlap.y < -0.01f || overlap.z < -0.01f) {
 						continue;
 					}
-					bool trigger = a.isTrigger || b.isTrigger;
-					if (!trigger && Dynamic(a) != Dynamic(b)) {
-						PushOut(Dynamic(a) ? a : b, Dynamic(a) ? b : a);
+					bool trigger = a.isTrigger || b.isTrigger, aMoves = Dynamic(a);
+					if (!trigger && aMoves != Dynamic(b)) {
+						PushOut(aMoves ? a : b, aMoves ? b : a, overlap);
 					}
 					now.Add((a, b));
 					if (contacts.Contains((a, b))) {
