@@ -189,7 +189,7 @@ public static class Scenes {
 		Body(bone, true);
 		ragdoll.AddComponent<ObjectScript>();
 
-		PlaneScript plane = Plane("Plane", 20f, 8f, 0f);
+		PlaneScript plane = Plane("Plane", 20f, 40f, 0f);
 		plane.explosion = Hidden("PlaneExplosion", plane.transform);
 		HelicopterScript copter = Copter("Copter", -14f, 1f, -14f);
 		copter.explosion = Hidden("CopterExplosion", copter.transform);

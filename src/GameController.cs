@@ -248,9 +248,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	void GameOver(bool showMsgLabel = true) {
-		// msgLabel doubles as a game-over flag: if it is showing (including "Time Extended") the
-		// round does not end, so GameOver can run only once per display.
-		if (!msgLabel.gameObject.activeSelf) {
+		// GameOver runs once per round, even while "Time Extended" is showing.
+		if (!isGameOver) {
 			if (showMsgLabel) {
 				msgLabel.text = "Dinosour is Tired, Please Restart";
 			}

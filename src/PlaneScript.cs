@@ -86,6 +86,8 @@ public class PlaneScript : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(5.0f);
 		transform.position = startingPosition;
+		GetComponent<Rigidbody>().velocity = Vector3.zero;
+		GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
 		isBeingHit = false;
 		canCheckForHit = true;
 		isExploding = false;

@@ -58,6 +58,7 @@ namespace UnityEngine {
 
 	public class Rigidbody : Component {
 		public Vector3 velocity;
+		public Vector3 angularVelocity;
 		public float mass = 1f;
 		public bool isKinematic;
 		public bool useGravity = true;

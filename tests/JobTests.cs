@@ -179,7 +179,7 @@ public class JobTests {
 	public void Mission_TargetsCountOnce_CompleteUnlocksTheNextAndEndsWithoutTheTiredMessage() {
 		Run("play 1 1", "wait 0.5", "touch Tree", "touch Tree2", "touch Tree3", "touch Tree4", "touch Car", "touch Tree4");
 		Assert.False(Controller.SharedController().IsMissionUnlocked(true, 2));
-		string shown = Run("touch Tree5");
+		string shown = Run("send GameController IncreaseTime", "touch Tree5");
 		Assert.Contains("CheerLabel: Mission Complete", shown);
 		Assert.DoesNotContain("Tired", shown);
 		Assert.True(Controller.SharedController().IsMissionUnlocked(true, 2));
@@ -241,7 +241,9 @@ public class JobTests {
 		Assert.Contains("BonusLabel: Plane +10", Run("touch Plane"));
 		Assert.True(Find("Plane").GetComponent<Rigidbody>().useGravity);
 		Run("wait 5");
-		Assert.True((Find("Plane").transform.position - new Vector3(20f, 8f, 0f)).magnitude < 0.5f);
+		Assert.True((Find("Plane").transform.position - new Vector3(20f, 40f, 0f)).magnitude < 0.5f);
+		Run("wait 1");
+		Assert.True((Find("Plane").transform.position - new Vector3(20f, 40f, 5f)).magnitude < 0.5f);
 	}
 
 	[Fact]
