@@ -54,12 +54,12 @@ public class GameController : MonoBehaviour {
 		// Controller may be absent (scene started directly); the round then keeps 130 seconds,
 		// five bombs and the plain defaults.
 		if (Controller.SharedController()) {
-			int level = Controller.SharedController().missionNumber;
+			int mission = Controller.SharedController().missionNumber;
 			string obj = string.Empty;
 			// Mission target names per environment and mission 1 to 8; any other pair leaves obj
 			// empty and the text reads "Find N  to Unlock".
 			if (Controller.SharedController().environmentNumber == 1) {
-				switch (level) {
+				switch (mission) {
 				case 1: obj = "Trees"; break;
 				case 2: obj = "Hydrants"; break;
 				case 3: obj = "Cars"; break;
@@ -71,7 +71,7 @@ public class GameController : MonoBehaviour {
 				}
 			}
 			else if (Controller.SharedController().environmentNumber == 2) {
-				switch (level) {
+				switch (mission) {
 				case 1: obj = "Helicopters"; break;
 				case 2: obj = "F-14s"; break;
 				case 3: obj = "AN2s"; break;
@@ -196,13 +196,12 @@ public class GameController : MonoBehaviour {
 		// Turning the label off first restarts it even when it is already shown.
 		msgLabel.gameObject.SetActive(false);
 		msgLabel.gameObject.SetActive(true);
-		// Despite its name this hides msgLabel after one second.
-		StartCoroutine(HideLoadingLabel());
+		StartCoroutine(HideMsgLabel());
 
 		SoundManager.SharedController().PlayTimeIncrementSound();
 	}
 
-	IEnumerator HideLoadingLabel() {
+	IEnumerator HideMsgLabel() {
 		yield return new WaitForSeconds(1.0f);
 		msgLabel.gameObject.SetActive(false);
 	}
@@ -270,8 +269,8 @@ public class GameController : MonoBehaviour {
 
 	public void CalculateAndSubmitScore() {
 		// SetScore returns true when the cheer should play; the cheer label is shown for it.
-		bool scoreCheckered = Controller.SharedController().SetScore(score);
-		if (scoreCheckered) {
+		bool isNewBestScore = Controller.SharedController().SetScore(score);
+		if (isNewBestScore) {
 			cheerLabel.gameObject.SetActive(true);
 			SoundManager.SharedController().PlayCheerSound();
 		}
@@ -414,10 +413,10 @@ public class GameController : MonoBehaviour {
 		cheerLabel.text = "Mission Complete";
 		cheerLabel.gameObject.SetActive(true);
 		SoundManager.SharedController().PlayMissionCompelteSound();
-		int level = Controller.SharedController().missionNumber;
+		int mission = Controller.SharedController().missionNumber;
 		// Mission 8 is the last in an area: finishing it unlocks the next environment instead of a
 		// further mission.
-		if (level == 8) {
+		if (mission == 8) {
 			if (Controller.SharedController().environmentNumber == 1) {
 				Controller.SharedController().UnlockLevel(2);
 			}
@@ -426,7 +425,7 @@ public class GameController : MonoBehaviour {
 			}
 		}
 		else {
-			Controller.SharedController().UnlockMission(Controller.SharedController().isDayMission, level + 1);
+			Controller.SharedController().UnlockMission(Controller.SharedController().isDayMission, mission + 1);
 		}
 		// Ends the round with an empty message so the mission text is not replaced by the tired
 		// message.
