@@ -19,44 +19,42 @@ public class LoadingRef : MonoBehaviour {
 		// that mission is locked.
 		for(int i = 0; i < lockButtons.Length; ++i)
 		{
-			GameObject lButton = (GameObject)lockButtons[i];
 			if(Controller.SharedController().IsMissionUnlocked(Controller.SharedController().isDayMission, i+2))
 			{
-				lButton.SetActive(false);
+				lockButtons[i].SetActive(false);
 			}
 			else
 			{
-				lButton.SetActive(true);
+				lockButtons[i].SetActive(true);
 			}
 		}
 
 		// Ticks follow the opposite rule: shown once the mission is unlocked.
 		for(int i = 0; i < tickButtons.Length; ++i)
 		{
-			GameObject tButton = (GameObject)tickButtons[i];
 			if(Controller.SharedController().IsMissionUnlocked(Controller.SharedController().isDayMission, i+2))
 			{
-				tButton.SetActive(true);
+				tickButtons[i].SetActive(true);
 			}
 			else
 			{
-				tButton.SetActive(false);
+				tickButtons[i].SetActive(false);
 			}
 		}
 
 		// Environment 1 maps to level 2, environment 2 to level 3, and anything else to 0.
-		int missionType = 0;
+		int nextLevel = 0;
 		if(Controller.SharedController().environmentNumber == 1)
 		{
-			missionType = 2;
+			nextLevel = 2;
 		}
 		else if(Controller.SharedController().environmentNumber == 2)
 		{
-			missionType = 3;
+			nextLevel = 3;
 		}
 		// Expects at least one tick button. The last one also lights when day mission 8 and this
 		// environment's level are both unlocked.
-		if(Controller.SharedController().IsMissionUnlocked(true, 8) && Controller.SharedController().IsLevelUnlocked(missionType) && Controller.SharedController().isDayMission)
+		if(Controller.SharedController().IsMissionUnlocked(true, 8) && Controller.SharedController().IsLevelUnlocked(nextLevel) && Controller.SharedController().isDayMission)
 		{
 			tickButtons[tickButtons.Length-1].SetActive(true);
 		}
