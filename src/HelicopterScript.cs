@@ -87,11 +87,11 @@ public class HelicopterScript : MonoBehaviour {
 			SoundManager.SharedController().PlayExplosionSound();
 			// Reparented so the explosion outlives this object, which is destroyed 0.5 s later.
 			explosion.transform.parent = transform.parent;
-			StartCoroutine(DestroyPlane());
+			StartCoroutine(DestroyHelicopter());
 		}
 	}
 
-	IEnumerator DestroyPlane()
+	IEnumerator DestroyHelicopter()
 	{
 		yield return new WaitForSeconds(0.5f);
 		Destroy(gameObject);
