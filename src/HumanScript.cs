@@ -155,8 +155,8 @@ public class HumanScript : MonoBehaviour {
 	void ChangeRotation()
 	{
 		// The int overload excludes the upper bound, so the delay is 5 to 9 seconds.
-		int randomNumber = Random.Range(5, 10);
-		StartCoroutine(SetTargetRotation(randomNumber, 0));
+		int delay = Random.Range(5, 10);
+		StartCoroutine(SetTargetRotation(delay, 0));
 	}
 	
 	/// <summary>
