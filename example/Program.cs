@@ -1,4 +1,4 @@
-// The start: does the host's part, Unity's and the scenes'. Opens MainMenuScene, then reads one
+// Does the host's part, Unity's and the scenes'. Opens MainMenuScene, then reads one
 // command a line, running the game between them, and prints what shows after each.
 using System;
 using System.Globalization;

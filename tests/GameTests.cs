@@ -3,9 +3,9 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The jobs, played through the example's scenes and commands as a player would.
-public class JobTests {
-	public JobTests() {
+// The game, played through the example's scenes and commands as a player would.
+public class GameTests {
+	public GameTests() {
 		Engine.Reset();
 		InAppStore.SetPurchased("UnlimitedDynamite", false);
 		Program.Start();
